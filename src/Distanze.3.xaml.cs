@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace calvitix
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Distanze: Xamarin.Forms.ContentPage
 	{
         /// <summary>

@@ -729,7 +729,7 @@ namespace calvitix
                     {
                         items.Add(new Model.Atleta
                         {
-                            Messaggio = Resources.txt_no_data_ricerca,
+                            Messaggio = Properties.Resources.txt_no_data_ricerca,
                             Mostra = "true"
                         });
                     }

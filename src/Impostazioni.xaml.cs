@@ -83,7 +83,7 @@ namespace calvitix
                 // AppResources and the Multilingual plugin share one culture, so both are updated
                 // together.
                 CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(selectedLanguage.ShortName);
-                AppResources.Culture = CrossMultilingual.Current.CurrentCultureInfo;
+                Properties.Resources.Culture = CrossMultilingual.Current.CurrentCultureInfo;
                 // Saved under the same key the constructor reads on the next open.
                 Application.Current.Properties["LinguaScelta"] = selectedLanguage.ShortName;
 

@@ -120,7 +120,7 @@ namespace calvitix {
                         // so the list is never blank. Free subscribers see the subscription text,
                         // and tapping it opens the purchase popup.
                         items.Add(new Classifiche {
-                            Messaggio = (_Abbonamento.Equals("free") ? Resources.txt_abbonamento_classifica : "Non ci sono dati, riprova più tardi"),
+                            Messaggio = (_Abbonamento.Equals("free") ? Properties.Resources.txt_abbonamento_classifica : "Non ci sono dati, riprova più tardi"),
                             Mostra = "True"
                         });
                     }
@@ -130,9 +130,9 @@ namespace calvitix {
                     List<string> country = items.OrderBy(s => s.Nazionalita).Select(s => s.Nazionalita).Distinct().ToList();
                     // "All" goes at index 0 of every picker. filtra treats that entry as "no
                     // filter".
-                    array.Insert(0, Resources.txt_tutti);
-                    society.Insert(0, Resources.txt_tutti);
-                    country.Insert(0, Resources.txt_tutti);
+                    array.Insert(0, Properties.Resources.txt_tutti);
+                    society.Insert(0, Properties.Resources.txt_tutti);
+                    country.Insert(0, Properties.Resources.txt_tutti);
                     filterSex.ItemsSource = array;
                     FilterSociety.ItemsSource = society;
                     FilterNazionality.ItemsSource = country;
@@ -176,19 +176,19 @@ namespace calvitix {
 
         public void filtra() {
             List<Classifiche> tempList = this._classificheGLobal;
-            if (filterSex.SelectedIndex > -1 && !filterSex.Items[filterSex.SelectedIndex].Equals(Resources.txt_tutti)) {
+            if (filterSex.SelectedIndex > -1 && !filterSex.Items[filterSex.SelectedIndex].Equals(Properties.Resources.txt_tutti)) {
                 CloseButton.IsVisible = true;
                 // Sex is matched with Contains on "pos/sesso", for example "12/M". A sex value
                 // that is a substring of another would match both.
                 tempList = tempList.Where(s => s.PosSesso.Contains(filterSex.Items[filterSex.SelectedIndex])).ToList();
             }
 
-            if (FilterNazionality.SelectedIndex > -1 && !FilterNazionality.Items[FilterNazionality.SelectedIndex].Equals(Resources.txt_tutti)) {
+            if (FilterNazionality.SelectedIndex > -1 && !FilterNazionality.Items[FilterNazionality.SelectedIndex].Equals(Properties.Resources.txt_tutti)) {
                 CloseButton.IsVisible = true;
                 tempList = tempList.Where(s => s.Nazionalita.Equals(FilterNazionality.Items[FilterNazionality.SelectedIndex])).ToList();
             }
 
-            if (FilterSociety.SelectedIndex > -1 && !FilterSociety.Items[FilterSociety.SelectedIndex].Equals(Resources.txt_tutti)) {
+            if (FilterSociety.SelectedIndex > -1 && !FilterSociety.Items[FilterSociety.SelectedIndex].Equals(Properties.Resources.txt_tutti)) {
                 CloseButton.IsVisible = true;
                 tempList = tempList.Where(s => s.Societa.Equals(FilterSociety.Items[FilterSociety.SelectedIndex])).ToList();
             }
@@ -246,10 +246,10 @@ namespace calvitix {
             // this branch depends on that string format.
             if (rigaFiltri.Height.ToString().Equals("0")) {
                 rigaFiltri.Height = 50;
-                btn.Text = Resources.txt_chiudi;
-            } else if (btn.Text.ToUpper().Equals(Resources.txt_chiudi.ToUpper())) {
+                btn.Text = Properties.Resources.txt_chiudi;
+            } else if (btn.Text.ToUpper().Equals(Properties.Resources.txt_chiudi.ToUpper())) {
                 rigaFiltri.Height = 0;
-                btn.Text = Resources.txt_filtri;
+                btn.Text = Properties.Resources.txt_filtri;
             }
         }
 
