@@ -4,6 +4,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -90,6 +91,7 @@ namespace calvitix
                                 Categoria = item["categoria"],
                                 CodAtl = Evento + "|" + item["pettorale"],
                                 ID = item["id"],
+                                Chilometri = item["Chilometri"].Contains(',') ? item["Chilometri"].Substring(0, item["Chilometri"].IndexOf(',')) : item["Chilometri"].Substring(0, item["Chilometri"].IndexOf('.')),
                                 Mostra = "false"
                             });
                         }
@@ -143,6 +145,7 @@ namespace calvitix
             // ClassId is bound to Pettorale in the template, which is how the tapped row
             // identifies its athlete.
             string pettorale = (sender as StackLayout).ClassId;
+            App.distanza = ((sender as StackLayout).BindingContext as Atleta).Chilometri;
 
             // The detail page is pushed before the popup closes.
             await Navigation.PushModalAsync(new Dettaglio(Evento, pettorale, ""));

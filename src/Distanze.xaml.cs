@@ -32,6 +32,7 @@ namespace calvitix
         public Distanze(string evento, string gara = "", string nome ="", string localita = "")
         {
             InitializeComponent();
+            myList.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
             PopolaLista(evento, gara);
 
@@ -546,7 +547,7 @@ namespace calvitix
             string[] chiave = grid.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
-            await this.Navigation.PushAsync(new Mappa(evento, gara, titolo.Text), true);
+            await this.Navigation.PushAsync(new Mappa(evento, gara, titolo: titolo.Text), true);
         }
 
         async void BtnIntermedi_Tapped(object sender, System.EventArgs e)
@@ -562,7 +563,7 @@ namespace calvitix
 
 
                 List<Model.Intermedio> items = new List<Model.Intermedio>();
-                string url = "http://timing.example/chrono_web/mvc/app/intermedi?evento=" + evento + "&gara=" + gara;
+                string url = App.baseUrl + "intermedi?evento=" + evento + "&gara=" + gara;
 
                 Uri uri = new Uri(url);
                 HttpClient client = new HttpClient();

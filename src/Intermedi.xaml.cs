@@ -147,7 +147,7 @@ namespace calvitix
             {
                 List<Intermedio> items = new List<Intermedio>();
 
-                Uri uri = new Uri("http://results.example/chrono_web/mvc/app/intermedi?evento=" + evento + "&gara=" + gara);
+                Uri uri = new Uri(App.baseUrl + "intermedi?evento=" + evento + "&gara=" + gara);
                 HttpClient httpClient = new HttpClient();
                 HttpResponseMessage response = await httpClient.GetAsync(uri);
                 if (response.IsSuccessStatusCode)

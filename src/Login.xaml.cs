@@ -29,7 +29,7 @@ namespace calvitix
                 messageLabel.Text = calvitix.Properties.Resources.txt_logn_error_fields;
                 return;
             }
-            var uri = "https://api.timing.example/chrono_web/mvc/app/login";
+            var uri = App.baseUrl + "login";
             HttpClient httpClient = new HttpClient { };
             var content = JsonConvert.SerializeObject(new Dictionary<string, string>() { { "username", usernameEntry.Text }, { "password",
                     passwordEntry.Text } });

@@ -57,11 +57,11 @@ namespace calvitix
                 string current_url = string.Empty;
                 if (string.IsNullOrEmpty(ricerca))
                 {
-                    current_url = @"http://test.timing.example/chrono_web/resultsmvc/app/Ritirati?evento=" + evento + "&gara=" + gara;
+                    current_url = App.baseUrl + "Ritirati?evento=" + evento + "&gara=" + gara;
                 }
                 else
                 {
-                    current_url = @"http://test.timing.example/chrono_web/resultsmvc/app/Ritirati?evento=" + evento + "&gara=" + gara + "&ricerca=" + ricerca;
+                    current_url = App.baseUrl + "Ritirati?evento=" + evento + "&gara=" + gara + "&ricerca=" + ricerca;
                 }
                 var uri = new Uri(current_url);
 
