@@ -4,6 +4,7 @@
 using System.Globalization;
 using System.Text;
 using FFImageLoading.Svg.Forms;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -130,7 +131,7 @@ public class Telefono
         var pagina = Mostrata(Radice(), catena);
         var titoli = catena.SelectMany(p => new[] { p.Title, Testi(NavigationPage.GetTitleView(p)) })
             .Where(t => !string.IsNullOrWhiteSpace(t)).Distinct();
-        testo.AppendLine("=== " + string.Join(" · ", titoli) + " ===");
+        testo.AppendLine("=== " + string.Join(" · ", (catena[0] is PopupPage ? new[] { "popup" } : new string[0]).Concat(titoli)) + " ===");
         foreach (var tabbed in catena.OfType<TabbedPage>())
             foreach (var tab in tabbed.Children)
                 Voce(testo, 0, tab, "tab: " + tab.Title + (tab == tabbed.CurrentPage ? " *" : ""));
@@ -351,13 +352,13 @@ public class Telefono
     {
         if (PopupNavigation.Instance.PopupStack.Count > 0)
         {
-            PopupNavigation.Instance.PopAsync();
+            Attendi(PopupNavigation.Instance.PopAsync());
             return;
         }
         var navigazione = Application.Current.MainPage.Navigation;
         if (navigazione.ModalStack.Count > 0)
         {
-            navigazione.PopModalAsync();
+            Attendi(navigazione.PopModalAsync());
             return;
         }
         if (Application.Current.MainPage is MasterDetailPage md && md.IsPresented)
@@ -369,6 +370,14 @@ public class Telefono
         Mostrata(Radice(), catena);
         var pila = catena.OfType<NavigationPage>().LastOrDefault();
         if (pila != null && pila.Navigation.NavigationStack.Count > 1)
-            pila.PopAsync();
+            Attendi(pila.PopAsync());
+    }
+
+    /// <summary>
+    /// An async void method counts on the main loop until the task ends, so the screen waits for it.
+    /// </summary>
+    static async void Attendi(Task task)
+    {
+        await task;
     }
 }
