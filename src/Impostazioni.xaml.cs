@@ -80,7 +80,7 @@ namespace calvitix
             
                 var selectedLanguage = (Language)((Picker)sender).SelectedItem;
 
-                // AppResources and the Multilingual plugin share one culture, so both are updated
+                // Properties.Resources and the Multilingual plugin share one culture, so both are updated
                 // together.
                 CrossMultilingual.Current.CurrentCultureInfo = new System.Globalization.CultureInfo(selectedLanguage.ShortName);
                 Properties.Resources.Culture = CrossMultilingual.Current.CurrentCultureInfo;
