@@ -13,8 +13,8 @@ namespace Phone;
 
 public class Telefono
 {
-    // What the last screen numbered: the element and how it was shown.
-    readonly List<(object element, string text)> voci = new();
+    // What the last screen numbered, in its order.
+    readonly List<object> voci = new();
     readonly List<Page> mostrate = new();
     readonly MainLoop loop = new MainLoop();
 
@@ -56,7 +56,7 @@ public class Telefono
         try
         {
             int n = parti.Length > 1 && int.TryParse(parti[1], out int numero) ? numero : 0;
-            object voce = n > 0 && n <= voci.Count ? voci[n - 1].element : null;
+            object voce = n > 0 && n <= voci.Count ? voci[n - 1] : null;
             switch (parti[0])
             {
                 case "tap": Tocca(voce); break;
@@ -70,7 +70,7 @@ public class Telefono
                 default: Console.Error.WriteLine("commands: tap N, type N text, pick N index, toggle N, refresh N, tab N, menu, back, quit"); break;
             }
         }
-        catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is FormatException || e is ArgumentException)
+        catch (Exception e) when (e is InvalidCastException || e is NullReferenceException || e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
         {
             Console.Error.WriteLine("not done: " + comando);
         }
@@ -142,7 +142,7 @@ public class Telefono
 
     void Voce(StringBuilder testo, int livello, object element, string text)
     {
-        voci.Add((element, text));
+        voci.Add(element);
         testo.AppendLine($"{voci.Count,3}  {new string(' ', livello * 2)}{text}");
     }
 

@@ -236,7 +236,7 @@ public static class TimingServer
     /// <summary>
     /// An empty search matches all; otherwise name, surname or bib contain it, ignoring case.
     /// </summary>
-    public static bool Cerca(Iscritto i, string ricerca)
+    static bool Cerca(Iscritto i, string ricerca)
     {
         return ricerca == ""
             || i.Nome.Contains(ricerca, StringComparison.OrdinalIgnoreCase)
