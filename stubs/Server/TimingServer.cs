@@ -64,7 +64,7 @@ public static class TimingServer
                 {
                     ["partiti"] = iscritti.Count(i => data.PassaggiDi(i).Any()).ToString(),
                     ["ritirati"] = iscritti.Count(i => i.Ritirato).ToString(),
-                    ["arrivati"] = iscritti.Count(i => data.PassaggiDi(i).Any(p => p.Intermedio == data.Arrivo(d).Numero)).ToString()
+                    ["arrivati"] = data.Ordine(d.Evento, d.Gara, data.Arrivo(d).Numero).Count.ToString()
                 };
                 return new Dictionary<string, string>
                 {
