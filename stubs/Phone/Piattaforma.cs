@@ -217,9 +217,6 @@ class PlatformServices : IPlatformServices
 }
 
 /// <summary>
-/// Drives the animations: a signal every 16 ms on the main loop while it is enabled.
-/// </summary>
-/// <summary>
 /// The app's own files, in a folder of the phone stand-in.
 /// </summary>
 class AppStorage : IIsolatedStorageFile
@@ -258,6 +255,9 @@ class AppStorage : IIsolatedStorageFile
     }
 }
 
+/// <summary>
+/// Drives the animations: a signal every 16 ms on the main loop while it is enabled.
+/// </summary>
 class PhoneTicker : Ticker
 {
     readonly MainLoop loop;

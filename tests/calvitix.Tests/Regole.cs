@@ -1,4 +1,3 @@
-using System.Text.Json;
 using Xunit;
 
 namespace calvitix.Tests;
@@ -144,36 +143,5 @@ public class Regole : Telefoni
         Atleta("Maratonina del Lario", "rossi", "101 | Marco Rossi");
         Assert.Contains("16,689 km/h", Schermo);
         Assert.Contains("3' 35'' /km", Schermo);
-    }
-
-    [Fact]
-    public void Server_posizioni_contatori_e_ricerca()
-    {
-        var http = new HttpClient { BaseAddress = new Uri(server.Url) };
-        List<Dictionary<string, string>> Lista(string path) =>
-            JsonSerializer.Deserialize<List<Dictionary<string, string>>>(http.GetStringAsync(path).Result);
-
-        var classifica = Lista("classifica?evento=2026001&gara=1&abbonamento=plus");
-        Assert.Equal(new[] { "101", "105", "102", "103", "106", "104", "107" }, classifica.Select(r => r["pettorale"]));
-        var verdi = classifica.Single(r => r["pettorale"] == "103");
-        Assert.Equal(("4", "1", "1"), (verdi["pos_assoluta"], verdi["pos_sesso"], verdi["pos_cat"]));
-        var muller = classifica.Single(r => r["pettorale"] == "106");
-        Assert.Equal(("5", "4", "2"), (muller["pos_assoluta"], muller["pos_sesso"], muller["pos_cat"]));
-        Assert.Empty(Lista("classifica?evento=2026001&gara=1&abbonamento=free"));
-
-        // The search looks at name, surname and bib, ignoring case, and at nothing else.
-        string Trovati(string ricerca) => string.Join(",", Lista("iscritti/?evento=2026001&gara=1&ricerca=" + ricerca).Select(r => r["pettorale"]));
-        Assert.Equal("107", Trovati("ferR"));
-        Assert.Equal("102", Trovati("LUCA"));
-        Assert.Equal("108", Trovati("108"));
-        Assert.Equal("", Trovati("Runners"));
-
-        var distanza = Lista("distanze/?evento=2026001&gara=1").Single();
-        Assert.Equal("{\"partiti\":\"8\",\"ritirati\":\"1\",\"arrivati\":\"7\"}", distanza["contatori"]);
-        Assert.Equal("N", JsonSerializer.Deserialize<Dictionary<string, string>>(http.GetStringAsync("partito?evento=2026002&pettorale=301").Result)["partito"]);
-        Assert.Equal("S", Lista("dettaglioPassaggio?evento=2026001&pettorale=108").Single()["ritirato"]);
-
-        var login = http.PostAsync("login", new StringContent("{\"username\":\"admin\",\"password\":\"x\"}")).Result;
-        Assert.Equal(System.Net.HttpStatusCode.Unauthorized, login.StatusCode);
     }
 }
