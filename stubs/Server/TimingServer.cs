@@ -24,9 +24,11 @@ public static class TimingServer
     {
         var builder = WebApplication.CreateBuilder(args);
         builder.Logging.ClearProviders();
-        var app = builder.Build();
         var data = JsonSerializer.Deserialize<Dati>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")),
             new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        // The data as a service too: a race's new passages can be added while the server runs.
+        builder.Services.AddSingleton(data);
+        var app = builder.Build();
 
         app.MapPost("/login", async (HttpRequest request) =>
         {

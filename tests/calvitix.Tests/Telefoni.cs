@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using calvitix;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Phone;
 using Xamarin.Essentials;
 using Xunit;
@@ -17,6 +18,8 @@ public class Cronometraggio : IDisposable
     readonly WebApplication app = Server.TimingServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
 
     public string Url { get; }
+
+    public Server.Dati Dati => app.Services.GetRequiredService<Server.Dati>();
 
     public Cronometraggio()
     {
@@ -56,11 +59,11 @@ public abstract class Telefoni : IDisposable
     /// <summary>
     /// A new start of the app: nothing of the last run is left in memory.
     /// </summary>
-    protected Telefono Avvia()
+    protected Telefono Avvia(string url = null)
     {
         App.UtenteLoggato = null;
         App.distanza = null;
-        telefono = new Telefono(server.Url);
+        telefono = new Telefono(url ?? server.Url);
         return telefono;
     }
 
