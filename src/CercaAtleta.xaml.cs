@@ -66,6 +66,8 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     resultAPI = await response.Content.ReadAsStringAsync();
+                    if (ricerca != barraCerca.Text)
+                        return;
 
                     var t = JsonConvert.DeserializeObject(resultAPI);
 

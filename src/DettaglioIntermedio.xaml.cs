@@ -84,9 +84,8 @@ namespace calvitix
 
                     List<Dictionary<string, string>> objects = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(jsonString);
 
-                    // An empty result hides the list and shows the no-data label; nothing on this
-                    // page makes the list visible again, so a later refresh that returns rows
-                    // stays hidden.
+                    // An empty result hides the list and shows the no-data label; a later load
+                    // with rows shows the list again.
                     if (objects.Count == 0)
                     {
                         lblNoData.IsVisible = true;
@@ -119,6 +118,8 @@ namespace calvitix
                             Nazionalita = obj["Nazionalita"]
                         });
                     }
+                    lblNoData.IsVisible = false;
+                    myList.IsVisible = true;
                     _globalList = items;
                     var sex = items.Select(s => s.Sesso).Distinct().ToList();
                     var society = items.OrderBy(x => x.Societa).Select(x => x.Societa).Distinct().ToList();

@@ -174,7 +174,7 @@ namespace calvitix
                 string _secondi = "0" + timeDifference.Seconds.ToString();
                 
                 
-                _ore = _ore.Length >= 2 ? int.Parse(_ore.Substring(0,_ore.IndexOf(','))).ToString() : _ore.Substring(_ore.Length - 2,2);
+                _ore = _ore.Length >= 2 ? ((int)timeDifference.TotalHours).ToString() : _ore.Substring(_ore.Length - 2,2);
                 _minuti = _minuti.Substring(_minuti.Length - 2, 2);
                 _secondi = _secondi.Substring(_secondi.Length - 2, 2);
                 
@@ -377,7 +377,7 @@ namespace calvitix
                             string _secondi = "0" + timeDifference.Seconds.ToString();
 
 
-                            _ore = _ore.Length >= 2 ? int.Parse(_ore.Substring(0, _ore.IndexOf(','))).ToString() : _ore.Substring(_ore.Length - 2, 2);
+                            _ore = _ore.Length >= 2 ? ((int)timeDifference.TotalHours).ToString() : _ore.Substring(_ore.Length - 2, 2);
                             _minuti = _minuti.Substring(_minuti.Length - 2, 2);
                             _secondi = _secondi.Substring(_secondi.Length - 2, 2);
 
@@ -401,7 +401,7 @@ namespace calvitix
                         rigaMappa.Height = BtnMappa.IsVisible ? rigaMappa.Height : 0.0D;
                     }
 
-                    Device.StartTimer(TimeSpan.FromSeconds(1), () => getPartenze());
+                    Device.StartTimer(TimeSpan.FromSeconds(1), () => Parent != null && getPartenze());
 
                 }
             }
@@ -689,7 +689,7 @@ namespace calvitix
 
                 List<Model.Atleta> items = new List<Model.Atleta>();
                 string url = string.Empty;
-                url = App.baseUrl  +  "iscritti/?evento=" + evento + "&ricerca=" + ricerca;
+                url = App.baseUrl  +  "iscritti/?evento=" + evento + "&ricerca=" + Uri.EscapeDataString(ricerca);
 
                 
 
@@ -699,6 +699,8 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
+                    if (ricerca != BarraRicerca.Text)
+                        return;
                     var jsonString = JsonConvert.DeserializeObject(content);
 
                     var list = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);

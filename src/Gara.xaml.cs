@@ -247,13 +247,15 @@ namespace calvitix
 
                 var txtPettorale = string.Empty;
 
-                Uri uri  = new Uri(App.baseUrl + "iscritti/?evento=" + evento + "&ricerca=" + ricerca);
+                Uri uri  = new Uri(App.baseUrl + "iscritti/?evento=" + evento + "&ricerca=" + Uri.EscapeDataString(ricerca));
                 var client2  = new HttpClient();
                 
                 HttpResponseMessage response = await client2.GetAsync(uri);
                 if(response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
+                    if (ricerca != barraRicerca.Text)
+                        return;
                     var item = JsonConvert.DeserializeObject(content);
                     List<Dictionary<string, string>> elementi = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
                     if (elementi.Count > 0)

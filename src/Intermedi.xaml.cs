@@ -165,7 +165,7 @@ namespace calvitix
                         foreach (Dictionary<string, string> record in records)
                         {
                             string dist = record["distanza"];
-                            double d = double.Parse(dist);
+                            double d = double.Parse(dist.Replace(',', '.'), CultureInfo.InvariantCulture);
                             double truncated = Math.Truncate(d);
                             if (d - truncated == 0)
                             {

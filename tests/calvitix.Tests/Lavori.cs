@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -130,6 +131,14 @@ public class Lavori : Telefoni
         Assert.Contains("maps: 45.811,9.08 (mappa)", mappe);
         Tocca("Villa Olmo");
         Assert.Contains("=== Villa Olmo 3,0 Km ===", Schermo);
+
+        // A phone whose locale writes decimals with a dot: the race clock and the kilometres.
+        Avvia();
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        Distanza("Maratonina del Lario", "10 km");
+        Assert.Matches(@"  \d+:\d\d:\d\d\n", Schermo);
+        Tocca("Intermedi");
+        Assert.Contains("Lungolago | <f5a0> | 0 | 6,5 KM", Schermo);
     }
 
     [Fact]
@@ -158,6 +167,19 @@ public class Lavori : Telefoni
         Tocca("Lungolago");
         Assert.Contains("Non ci sono gare in programma", Schermo);
         Assert.DoesNotContain("list:", Schermo);
+
+        // A runner passes there: the update shows the list again.
+        var passaggio = new Server.Passaggio { Evento = "2026001", Pettorale = "201", Intermedio = "2", Tempo = "00:21:40.00", Ora = "10:21:40" };
+        server.Dati.Passaggi.Add(passaggio);
+        try
+        {
+            Tocca("[<f021>]");
+            Assert.Contains("201 | Conti Davide | 1° | 00:21:40", Schermo);
+        }
+        finally
+        {
+            server.Dati.Passaggi.Remove(passaggio);
+        }
     }
 
     [Fact]
