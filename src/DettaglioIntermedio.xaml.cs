@@ -224,16 +224,17 @@ namespace calvitix
         {
             var btn = sender as Button;
             myList.ItemsSource = _globalList;
-            btn.IsVisible = false;
             // Toggles the filter row, then the next lines force it closed whatever its state was.
             Button_Clicked(sender, e);
             // Resetting each picker and the search text fires Filtra again; with all of them
-            // empty, the full list is shown.
+            // empty, the full list is shown. Filtra shows the button while a filter is still set,
+            // so it is hidden last.
             filterSex.SelectedIndex = -1;
             FilterNazionality.SelectedIndex = -1;
             FilterSociety.SelectedIndex = -1;
             barraCerca.Text = "";
             rigaFiltri.Height = 0;
+            btn.IsVisible = false;
 
         }
         void UpdateButton_Clicked(System.Object sender, System.EventArgs e)

@@ -216,7 +216,7 @@ namespace calvitix
 						// literally; it matches anywhere in "cognome nome" or in the bib, ignoring
 						// case.
 						Regex rex = new Regex(Regex.Escape(barraCerca.Text), RegexOptions.IgnoreCase);
-						sub = sub.Where(w => rex.IsMatch(w.Nome) || rex.IsMatch(w.Pettorale)).ToList<Atleta>();
+						sub = sub.Where(w => (w.Nome != null && rex.IsMatch(w.Nome)) || (w.Pettorale != null && rex.IsMatch(w.Pettorale))).ToList<Atleta>();
 					}
 					this.myList.ItemsSource = sub;
 				}
@@ -256,17 +256,18 @@ namespace calvitix
 		{
 			Button btn = sender as Button;
 			this.myList.ItemsSource = this._atletiGlobal;
-			btn.IsVisible = false;
 			// Reusing the toggle may open the filter row, so the height is forced to 0 again
 			// below.
 			this.Button_Clicked(sender, e);
 			// Each reset raises SelectedIndexChanged and reruns filtra; after all of them,
-			// including clearing the text, the list is back to the full set.
+			// including clearing the text, the list is back to the full set. filtra shows the
+			// button again while a filter is still set, so it is hidden last.
 			this.filterSex.SelectedIndex = -1;
 			this.FilterNazionality.SelectedIndex = -1;
 			this.FilterSociety.SelectedIndex = -1;
 			this.barraCerca.Text = "";
 			this.rigaFiltri.Height = 0;
+			btn.IsVisible = false;
 
 		}
 

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Net;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using calvitix.Model;
 using calvitix.Properties;
@@ -41,8 +42,8 @@ namespace calvitix
 
         /// <summary>
         /// async void: the caller cannot await it and exceptions escape only via this method's own
-        /// catch; any failure while reading secure storage is swallowed and the user simply stays
-        /// signed out.
+        /// catch; any failure while reading secure storage or signing in is swallowed and the user
+        /// simply stays signed out.
         /// </summary>
         async void CheckRemember()
         {
@@ -55,7 +56,7 @@ namespace calvitix
                 {
                     // Sign-in is attempted only when both a saved username and password are
                     // present.
-                    Login(_username, _password);
+                    await Login(_username, _password);
                 }
             }
             catch (Exception)
@@ -65,10 +66,10 @@ namespace calvitix
         }
 
         /// <summary>
-        /// async void and not inside CheckRemember's try: an await here yields back, so network or
-        /// JSON exceptions thrown later are not caught there.
+        /// Awaited inside CheckRemember's try, so network or JSON exceptions thrown here are caught
+        /// there.
         /// </summary>
-        async void Login(string username, string password)
+        async Task Login(string username, string password)
         {
             string url = App.baseUrl + "login";
             HttpClient _httpClient = new HttpClient();

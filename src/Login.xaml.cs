@@ -33,7 +33,16 @@ namespace calvitix
             HttpClient httpClient = new HttpClient { };
             var content = JsonConvert.SerializeObject(new Dictionary<string, string>() { { "username", usernameEntry.Text }, { "password",
                     passwordEntry.Text } });
-            var response = await httpClient.PostAsync(uri, new StringContent(content));
+            HttpResponseMessage response;
+            try
+            {
+                response = await httpClient.PostAsync(uri, new StringContent(content));
+            }
+            catch (Exception)
+            {
+                messageLabel.Text = calvitix.Properties.Resources.txt_errore_title;
+                return;
+            }
             // Only status 200 counts as success. Any other code, including other 2xx codes, is
             // reported as bad credentials.
             var isSuccessStatusCode = response.StatusCode;

@@ -89,12 +89,15 @@ namespace calvitix
                                     dataToConvert = "";
                                     luogo = " ";
                                 }
+                                else if (c["ultimo_passaggio"].Length < 11)
+                                {
+                                    // Too short to hold a time: all of it is the place.
+                                    luogo = c["ultimo_passaggio"];
+                                }
                                 else
                                 {
                                     // The last 11 characters of ultimo_passaggio are taken as the
-                                    // time and the rest as the place; a value shorter than 11
-                                    // characters throws here, and the catch then drops the whole
-                                    // list.
+                                    // time and the rest as the place.
                                     dataToConvert = c["ultimo_passaggio"].ToString().Substring(c["ultimo_passaggio"].Length - 11, 11);
                                     luogo = c["ultimo_passaggio"].ToString().Substring(0, c["ultimo_passaggio"].Length - 11);
                                 }
@@ -131,7 +134,7 @@ namespace calvitix
             }
             catch (Exception e)
             {
-                // Any network, JSON or substring failure leaves the previous list in place with no
+                // Any network or JSON failure leaves the previous list in place with no
                 // message; finally still hides the spinner.
                 return;
             }

@@ -112,7 +112,7 @@ namespace calvitix {
                                 Messaggio = string.Empty,
                                 Mostra = "False",
                                 Categoria = di["categoria"],
-                                PosCat = (di["sesso"].Equals(di["categoria"])) ? "" : ((di["pos_cat"].Equals("0") || string.IsNullOrEmpty(di["pos_cat"])) ? "" : di["pos_cat"] + "/" + di["categoria"])
+                                PosCat = (di["sesso"].Equals(di["categoria"])) ? "" : ((string.IsNullOrEmpty(di["pos_cat"]) || di["pos_cat"].Equals("0")) ? "" : di["pos_cat"] + "/" + di["categoria"])
                             }); ;
                         }
                     } else {
@@ -168,7 +168,7 @@ namespace calvitix {
             if (search.Text.Length >= 1) {
                 var list = myList.ItemsSource as List<Classifiche>;
                 var rex = new Regex(Regex.Escape(search.Text), RegexOptions.IgnoreCase);
-                this.myList.ItemsSource = list.Where(w => ((rex.IsMatch(w.Cognome)) || (rex.IsMatch(w.Pettorale)))).ToList();
+                this.myList.ItemsSource = list.Where(w => ((w.Cognome != null && rex.IsMatch(w.Cognome)) || (w.Pettorale != null && rex.IsMatch(w.Pettorale)))).ToList();
             } else if (search.Text.Length == 0) {
                 this.myList.ItemsSource = this._classificheGLobal.ToList();
             }
@@ -197,7 +197,7 @@ namespace calvitix {
                 var rex = new Regex(Regex.Escape(barraCerca.Text), RegexOptions.IgnoreCase);
                 // Unlike SearchBar_TextChanged, this matches against Nome, the first name only,
                 // rather than the "surname name" text.
-                tempList = tempList.Where(w => ((rex.IsMatch(w.Nome)) || (rex.IsMatch(w.Pettorale)))).ToList();
+                tempList = tempList.Where(w => ((w.Nome != null && rex.IsMatch(w.Nome)) || (w.Pettorale != null && rex.IsMatch(w.Pettorale)))).ToList();
             }
 
 
@@ -228,23 +228,22 @@ namespace calvitix {
         private void Button_Clicked_1(object sender, EventArgs e) {
             var button = sender as Button;
             this.myList.ItemsSource = this._classificheGLobal;
-            button.IsVisible = false;
-            // This toggles the filter row once, but the final line forces it closed anyway.
+            // This toggles the filter row once, but the closing lines force it closed anyway.
             // Resetting the pickers fires filtra, which re-applies the search from barraCerca
-            // until its text is cleared below.
+            // until its text is cleared below, and shows the button while a filter is still set.
             this.Button_Clicked(sender, e);
             this.filterSex.SelectedIndex = -1;
             this.FilterNazionality.SelectedIndex = -1;
             this.FilterSociety.SelectedIndex = -1;
             this.barraCerca.Text = "";
             this.rigaFiltri.Height = 0;
+            button.IsVisible = false;
         }
 
         private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e) {
             var btn = sender as Button;
-            // The comparison is against "0", while GridLength.ToString produces "0.Absolute", so
-            // this branch depends on that string format.
-            if (rigaFiltri.Height.ToString().Equals("0")) {
+            // GridLength.ToString gives "0.Absolute" for a collapsed row.
+            if (rigaFiltri.Height.ToString().Equals("0.Absolute")) {
                 rigaFiltri.Height = 50;
                 btn.Text = Properties.Resources.txt_chiudi;
             } else if (btn.Text.ToUpper().Equals(Properties.Resources.txt_chiudi.ToUpper())) {

@@ -109,6 +109,14 @@ public class Lavori : Telefoni
         telefono.Esegui("back");
         Tocca("104 | Colombo Anna");
         Assert.Contains("104 - Anna Colombo", Schermo);
+
+        // A race nobody has entered yet: a search finds nothing, not even the notice.
+        Avvia();
+        Distanza("Trail delle Grigne", "Trail 12 km");
+        Tocca("Elenco Iscritti");
+        Assert.Contains("Non ci sono dati, riprova più tardi", Schermo);
+        Scrivi("search", "a");
+        Assert.Contains("list: 0 rows", Schermo);
     }
 
     [Fact]
@@ -188,6 +196,9 @@ public class Lavori : Telefoni
         Avvia();
         Distanza("Maratonina del Lario", "Mezza Maratona");
         Tocca("Classifica");
+        Scrivi("search", "ross");
+        Assert.Contains("list: 0 rows", Schermo);
+        Scrivi("search", "");
         Tocca("Per partecipare alla classifica generale è necessario possedere un abbonamento", 1);
         Assert.Contains("=== popup ===", Schermo);
         Assert.Contains("Acquista Abbonamento", Schermo);
@@ -308,6 +319,10 @@ public class Lavori : Telefoni
     {
         SecureStorage.SetAsync("username", "utente").Wait();
         SecureStorage.SetAsync("password", "corsa2026").Wait();
+        // With the server out of reach the start goes on signed out.
+        Avvia("http://127.0.0.1:1/");
+        Assert.Empty(telefono.Errori);
+        Assert.DoesNotContain("Logout", telefono.Esegui("menu"));
         Avvia();
         var menu = telefono.Esegui("menu");
         Assert.Contains("Giulia Neri", menu);

@@ -111,6 +111,10 @@ public class Regole : Telefoni
         Scrivi("entry \"\"", "sbagliata");
         Tocca("[Login]");
         Assert.Contains("L'accesso non è riuscito. Username e/o password sono errati.", Schermo);
+        // The server can't be reached: an error, and still signed out.
+        App.baseUrl = "http://127.0.0.1:1/";
+        Tocca("[Login]");
+        Assert.Contains("  Errore\n", Schermo);
         Assert.DoesNotContain("Logout", telefono.Esegui("menu"));
     }
 
