@@ -69,7 +69,6 @@ namespace calvitix
                     if (ricerca != barraCerca.Text)
                         return;
 
-                    var t = JsonConvert.DeserializeObject(resultAPI);
 
                     var atleta = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(resultAPI);
 

@@ -74,7 +74,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     json = await response.Content.ReadAsStringAsync();
-                    Object jsonresult = JsonConvert.DeserializeObject(json);
 
                     List<Dictionary<string, string>> dati = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(json);
                     if (dati.Count > 0)
@@ -103,7 +102,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     json = await response.Content.ReadAsStringAsync();
-                    Object jsonresult = JsonConvert.DeserializeObject(json);
 
                     List<Dictionary<string, string>> dati = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(json);
                     if (dati.Count > 0)
@@ -158,7 +156,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     json = await response.Content.ReadAsStringAsync();
-                    Object jsonresult = JsonConvert.DeserializeObject(json);
 
                     var dati = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(json);
                     if (dati.Count > 0)

@@ -80,7 +80,6 @@ namespace calvitix
                 {
                     string jsonString = await response.Content.ReadAsStringAsync();
 
-                    JsonConvert.DeserializeObject(jsonString);
 
                     List<Dictionary<string, string>> objects = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(jsonString);
 

@@ -274,7 +274,6 @@ namespace calvitix
         {
             try
             {
-                List<Model.Distanza> items = new List<Model.Distanza>();
                 string url = "";
             
                 if (string.IsNullOrEmpty(gara))
@@ -293,7 +292,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
-                    var jsonString = JsonConvert.DeserializeObject(content);
 
                     var list = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
                     foreach (var l in list)
@@ -574,7 +572,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
-                    var jsonString = JsonConvert.DeserializeObject(content);
                     var list = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
                     foreach (var l in list)
                     {
@@ -621,7 +618,6 @@ namespace calvitix
             try
             {
 
-                List<Model.Distanza> items = new List<Model.Distanza>();
                 string url = App.baseUrl + "distanze/?evento=" + _Evento + "&gara=" + gara;
 
                 Uri uri = new Uri(url);
@@ -701,7 +697,6 @@ namespace calvitix
                     string content = await response.Content.ReadAsStringAsync();
                     if (ricerca != BarraRicerca.Text)
                         return;
-                    var jsonString = JsonConvert.DeserializeObject(content);
 
                     var list = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
 
@@ -784,7 +779,7 @@ namespace calvitix
         void TapGestureRecognizer_Tapped_3(object sender, System.EventArgs e)
         {
             var stackLayout = sender as StackLayout;
-            string[] chiave = (sender as StackLayout).ClassId.Split('|');
+            string[] chiave = stackLayout.ClassId.Split('|');
             var pettorale = chiave[0];
             var gara = chiave[1];
 

@@ -49,7 +49,6 @@ namespace calvitix
 		{
 			try
 			{
-				 List<Distanza> distanze = new List<Distanza>();
 				string _pathCall = "";
 				if (string.IsNullOrEmpty(_Gara))
 				{
@@ -111,7 +110,6 @@ namespace calvitix
 				{
 
 					string resultString = await response.Content.ReadAsStringAsync();
-					var stuff = JsonConvert.DeserializeObject(resultString);
 					List<Dictionary<string, string>> TuttiAtleti = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(resultString);
 
 					if (TuttiAtleti.Count > 0)

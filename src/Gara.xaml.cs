@@ -52,7 +52,6 @@ namespace calvitix
                 if(response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
-                    var item = JsonConvert.DeserializeObject(content);
                     List<Dictionary<string, string>> dist = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
                     // An empty array hides the search bar and shows the no-data label. The flyer
                     // and distance list are then left unset.
@@ -212,7 +211,6 @@ namespace calvitix
             try
             {
 
-                List<Distanza> distanzeItems = new List<Distanza>();
                 Uri uri  = new Uri(App.baseUrl + "distanze/?evento=" + _evento + "&gara=" + gara);
                 var client2  = new HttpClient();
 
@@ -245,8 +243,6 @@ namespace calvitix
                 string evento = _evento;
                 List<Atleta> competitions = new List<Atleta>();
 
-                var txtPettorale = string.Empty;
-
                 Uri uri  = new Uri(App.baseUrl + "iscritti/?evento=" + evento + "&ricerca=" + Uri.EscapeDataString(ricerca));
                 var client2  = new HttpClient();
                 
@@ -256,7 +252,6 @@ namespace calvitix
                     var content = await response.Content.ReadAsStringAsync();
                     if (ricerca != barraRicerca.Text)
                         return;
-                    var item = JsonConvert.DeserializeObject(content);
                     List<Dictionary<string, string>> elementi = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
                     if (elementi.Count > 0)
                     {
@@ -309,7 +304,7 @@ namespace calvitix
             StackLayout stack = sender as StackLayout;
             // Index 0 is the bib number and index 1 the distance, following the Chiave format
             // built in PopolaRicerca.
-            var ss = (sender as StackLayout).ClassId.Split('|');
+            var ss = stack.ClassId.Split('|');
             var pettorale = ss[0];
             var chiave = ss[1];
             // imposto il kilometraggio

@@ -53,7 +53,6 @@ namespace calvitix
                                
             }
 
-            int indice = 0;
             foreach (Language lingua1 in Lingue)
             {
 
@@ -63,8 +62,6 @@ namespace calvitix
                    
 
                 }
-
-                indice++;
 
             }          
             

@@ -153,7 +153,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     string result = await response.Content.ReadAsStringAsync();
-                    dynamic json = JsonConvert.DeserializeObject(result);
                     List<Dictionary<string, string>> records = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(result);
                     if (records.Count == 0)
                     {

@@ -71,7 +71,6 @@ namespace calvitix
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
-                    var t = JsonConvert.DeserializeObject(content);
                     var results = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(content);
 
                     if (results.Count > 0)
@@ -98,8 +97,8 @@ namespace calvitix
                                 {
                                     // The last 11 characters of ultimo_passaggio are taken as the
                                     // time and the rest as the place.
-                                    dataToConvert = c["ultimo_passaggio"].ToString().Substring(c["ultimo_passaggio"].Length - 11, 11);
-                                    luogo = c["ultimo_passaggio"].ToString().Substring(0, c["ultimo_passaggio"].Length - 11);
+                                    dataToConvert = c["ultimo_passaggio"].Substring(c["ultimo_passaggio"].Length - 11, 11);
+                                    luogo = c["ultimo_passaggio"].Substring(0, c["ultimo_passaggio"].Length - 11);
                                 }
                             }
 

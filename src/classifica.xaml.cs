@@ -65,7 +65,6 @@ namespace calvitix {
                 HttpResponseMessage response = await client.GetAsync(uri);
                 if (response.IsSuccessStatusCode) {
                     string jsonString = await response.Content.ReadAsStringAsync();
-                    var jsonObject = JsonConvert.DeserializeObject(jsonString);
                     var dicolist = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(jsonString);
                     if (dicolist.Count > 0) {
                         foreach (var di in dicolist) {

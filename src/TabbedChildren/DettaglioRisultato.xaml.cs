@@ -28,7 +28,7 @@ namespace calvitix.TabbedChildren
             {
                 foreach (Dictionary<string,string>item in dati)
                 {
-                    string tempo_finale = item["tempo_finale"].ToString();
+                    string tempo_finale = item["tempo_finale"];
                     // The first two characters must be the hour digits; any parse failure ends up
                     // in the empty catch and leaves the labels blank.
                     int oraTmp = Convert.ToInt32(tempo_finale.Substring(0, 2));
@@ -60,7 +60,7 @@ namespace calvitix.TabbedChildren
                     lblAssoluto.Text = item["pos_assoluta"] + "°";
                     // Left blank when the category equals the gender or the category place is "0",
                     // so it is not shown twice.
-                    lblPosizione.Text = item["categoria"].ToUpper().ToString().Equals(item["sesso"].ToUpper().ToString()) ? "" : item["pos_categoria"].Equals("0")? "" : item["pos_categoria"] + "/"+ item["categoria"];
+                    lblPosizione.Text = item["categoria"].ToUpper().Equals(item["sesso"].ToUpper()) ? "" : item["pos_categoria"].Equals("0")? "" : item["pos_categoria"] + "/"+ item["categoria"];
                     lblPosSex.Text = item["pos_sesso"] + "/" + item["sesso"];
                     // Shows the raw time string, not the day-adjusted one used for the speed.
                     lblTempo.Text= item["tempo_finale"];
