@@ -54,9 +54,9 @@ namespace calvitix
 
                 // Only IDs in pds are queried; IDs the store doesn't know are simply left out of
                 // the result.
-                var reponcim2 = await billing.GetProductInfoAsync(ItemType.Subscription, pds);
+                var products = await billing.GetProductInfoAsync(ItemType.Subscription, pds);
 
-                foreach (var itm in reponcim2)
+                foreach (var itm in products)
                 {
                     ret.Add(new Prodotti { Nome = itm.Name, Descrizione = itm.Description, Prezzo = itm.CurrencyCode + " "+ itm.LocalizedPrice, Codice = itm.ProductId });
                 }
@@ -83,10 +83,10 @@ namespace calvitix
             var billing = CrossInAppBilling.Current;
             try
             {
-                Button bt1 = (Button)sender;
+                Button button = (Button)sender;
 
                 // The row's ClassId is bound to Codice, so it holds the ProductId of that entry.
-                var productId = bt1.ClassId;
+                var productId = button.ClassId;
 
                 var connected = await billing.ConnectAsync(ItemType.InAppPurchase);
 

@@ -33,13 +33,13 @@ namespace calvitix
 
         protected void SearchBar_TextChanged(object sender, EventArgs e)
         {
-            var currentText = sender as SearchBar;
+            var searchBar = sender as SearchBar;
 
             // Fewer than three characters triggers no request, and the list keeps whatever it last
             // showed.
-            if (currentText.Text.Length > 2)
+            if (searchBar.Text.Length > 2)
             {
-                PopolaLista(Evento, currentText.Text);
+                PopolaLista(Evento, searchBar.Text);
             }                    
         }
 
@@ -70,13 +70,13 @@ namespace calvitix
                         return;
 
 
-                    var atleta = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(resultAPI);
+                    var atleti = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(resultAPI);
 
                     // An empty array becomes a single message row with Mostra "true", so the
                     // template shows the notice instead of athlete fields.
-                    if (atleta.Count > 0)
+                    if (atleti.Count > 0)
                     {
-                        foreach (var item in atleta)
+                        foreach (var item in atleti)
                         {
                             // A row missing any of these keys throws, which ends the loop and
                             // leaves the list as it was. CodAtl joins event and bib, e.g. "E1" and

@@ -98,7 +98,7 @@ namespace calvitix
                     {
                         // A non-empty Stato marks the athlete in red; an empty one leaves the row
                         // black.
-                        string Tagliacolori = string.IsNullOrEmpty(obj["Stato"]) ? "Black" : "Red";
+                        string colore = string.IsNullOrEmpty(obj["Stato"]) ? "Black" : "Red";
                         string Taglia = string.IsNullOrEmpty(obj["Stato"]) ? "0" : "20";
 
                         items.Add(new DettaglioInt
@@ -110,7 +110,7 @@ namespace calvitix
                             Tempo = obj["Tempo"].Substring(0, (obj["Tempo"].Length - 3)),
                             Sesso = obj["Sesso"],
                             PosSex = obj["PosSex"].Replace('/', '°'),
-                            Colore = Tagliacolori,
+                            Colore = colore,
                             Taglia = Taglia,
                             Societa = obj["Societa"],
                             Bandiera = (Device.RuntimePlatform == "iOS") ? "bandiere/" + obj["Nazionalita"] + ".gif" : obj["Nazionalita"] + ".gif",

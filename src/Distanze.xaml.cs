@@ -412,8 +412,8 @@ namespace calvitix
 
         async void ElencoIscritti_Tapped(object sender, EventArgs e)
         {
-            var grid = sender as Label;
-            string[] chiave = grid.ClassId.Split('|');
+            var label = sender as Label;
+            string[] chiave = label.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
             await this.Navigation.PushAsync(new ElencoIscritti(evento, gara, titolo.Text), true);
@@ -430,8 +430,8 @@ namespace calvitix
                 return;
             }
 
-            var grid = sender as Label;
-            string[] chiave = grid.ClassId.Split('|');
+            var label = sender as Label;
+            string[] chiave = label.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -441,8 +441,8 @@ namespace calvitix
 
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            var grid = sender as Label;
-            string[] chiave = grid.ClassId.Split('|');
+            var label = sender as Label;
+            string[] chiave = label.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -462,8 +462,8 @@ namespace calvitix
                 return;
             }
 
-            var grid = sender as Label;
-            string[] chiave = grid.ClassId.Split('|');
+            var label = sender as Label;
+            string[] chiave = label.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -478,8 +478,8 @@ namespace calvitix
 
         async void Intermedi_Tapped(object sender, EventArgs e)
         {
-            var grid = sender as Label;
-            string[] chiave = grid.ClassId.Split('|');
+            var label = sender as Label;
+            string[] chiave = label.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -516,8 +516,8 @@ namespace calvitix
                 return;
             }
 
-            var grid = sender as Frame;
-            string[] chiave = grid.ClassId.Split('|');
+            var frame = sender as Frame;
+            string[] chiave = frame.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
             await this.Navigation.PushAsync(new Ritirati(evento, gara, titolo.Text), true);
@@ -525,8 +525,8 @@ namespace calvitix
 
         async void BtnElencoIscritti_Tapped(object sender, System.EventArgs e)
         {
-            var grid = sender as Frame;
-            string[] chiave = grid.ClassId.Split('|');
+            var frame = sender as Frame;
+            string[] chiave = frame.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
             await this.Navigation.PushAsync(new ElencoIscritti(evento, gara, titolo.Text), true);
@@ -541,8 +541,8 @@ namespace calvitix
                 return;
             }
 
-            var grid = sender as Frame;
-            string[] chiave = grid.ClassId.Split('|');
+            var frame = sender as Frame;
+            string[] chiave = frame.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
             await this.Navigation.PushAsync(new Mappa(evento, gara, titolo: titolo.Text), true);
@@ -550,8 +550,8 @@ namespace calvitix
 
         async void BtnIntermedi_Tapped(object sender, System.EventArgs e)
         {
-            var grid = sender as Frame;
-            string[] chiave = grid.ClassId.Split('|');
+            var frame = sender as Frame;
+            string[] chiave = frame.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -656,8 +656,8 @@ namespace calvitix
 
         async void BtnClassifica_Tapped(object sender, System.EventArgs e)
         {
-            var grid = sender as Frame;
-            string[] chiave = grid.ClassId.Split('|');
+            var frame = sender as Frame;
+            string[] chiave = frame.ClassId.Split('|');
             var evento = chiave[0];
             var gara = chiave[1];
 
@@ -756,7 +756,7 @@ namespace calvitix
                 
                 rigaRicerca.Height = new GridLength(8.0, GridUnitType.Star);
 
-                grigliaRisutlati.IsVisible = true;
+                grigliaRisultati.IsVisible = true;
                 PopolaRicerca(sb.Text);
 
 
@@ -768,7 +768,7 @@ namespace calvitix
                 GrigliaPulsanti.IsVisible = true;
                 lblTempoGara.IsVisible = true;
                 distanza.IsVisible = true;
-                grigliaRisutlati.IsVisible = false;
+                grigliaRisultati.IsVisible = false;
 
                 rigaRicerca.Height = 30.0;
             }

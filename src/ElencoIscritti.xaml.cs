@@ -290,19 +290,19 @@ namespace calvitix
 
 		async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
 		{
-			var parent = (Xamarin.Forms.StackLayout)sender;
+			var stack = (Xamarin.Forms.StackLayout)sender;
   			if (_clickable)
 			{
 				// ClassId holds the bib bound in the item template.
-				await Navigation.PushAsync(new Dettaglio(this._Evento, parent.ClassId.ToString(), titolo.Text), true);
+				await Navigation.PushAsync(new Dettaglio(this._Evento, stack.ClassId.ToString(), titolo.Text), true);
 			}
 
 		}
 
 		async void TapGestureRecognizer_Tapped_2(object sender, EventArgs e)
 		{
-			var parent = (Image)sender;
-			var pettorale = parent.ClassId;
+			var image = (Image)sender;
+			var pettorale = image.ClassId;
 			await Navigation.PushAsync(new Mappa(this._Evento, this._Gara, pettorale, titolo.Text), true);
 
 		}

@@ -46,9 +46,9 @@ namespace calvitix
             {
                 List<Distanza> distanzeItems = new List<Distanza>();
                 Uri uri  = new Uri(App.baseUrl + "distanze/?evento=" + evento);
-                var client2  = new HttpClient();
+                var client  = new HttpClient();
                 
-                HttpResponseMessage response = await client2.GetAsync(uri);
+                HttpResponseMessage response = await client.GetAsync(uri);
                 if(response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -194,14 +194,14 @@ namespace calvitix
             if (sb.Text.Length > 1)
             {
                 volantino.IsVisible = false;
-                grigliaRisutlati.IsVisible = true;
+                grigliaRisultati.IsVisible = true;
                 distList.IsVisible = false;
                 PopolaRicerca(sb.Text);
             }
             if (sb.Text.Length == 0)
             {
                 volantino.IsVisible = true;
-                grigliaRisutlati.IsVisible = false;
+                grigliaRisultati.IsVisible = false;
                 distList.IsVisible = true;
             }
         }
@@ -212,9 +212,9 @@ namespace calvitix
             {
 
                 Uri uri  = new Uri(App.baseUrl + "distanze/?evento=" + _evento + "&gara=" + gara);
-                var client2  = new HttpClient();
+                var client  = new HttpClient();
 
-                HttpResponseMessage response = await client2.GetAsync(uri);
+                HttpResponseMessage response = await client.GetAsync(uri);
                 if(response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -241,12 +241,12 @@ namespace calvitix
             try
             {
                 string evento = _evento;
-                List<Atleta> competitions = new List<Atleta>();
+                List<Atleta> atleti = new List<Atleta>();
 
                 Uri uri  = new Uri(App.baseUrl + "iscritti/?evento=" + evento + "&ricerca=" + Uri.EscapeDataString(ricerca));
-                var client2  = new HttpClient();
+                var client  = new HttpClient();
                 
-                HttpResponseMessage response = await client2.GetAsync(uri);
+                HttpResponseMessage response = await client.GetAsync(uri);
                 if(response.IsSuccessStatusCode)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -258,7 +258,7 @@ namespace calvitix
                         
                         foreach (Dictionary<string, string> obj in elementi)
                         {
-                            competitions.Add(new Atleta
+                            atleti.Add(new Atleta
                             {
                                 Nome = obj["nome"] + " " + obj["cognome"],
                                 Cognome = obj["cognome"],
@@ -280,7 +280,7 @@ namespace calvitix
                     {
                         // When nothing matches, a single message row with Mostra "true" is added,
                         // so the list shows the text instead of staying empty.
-                        competitions.Add(new Atleta
+                        atleti.Add(new Atleta
                         {
                             Messaggio = calvitix.Properties.Resources.txt_no_data_ricerca,
                             Mostra = "true"
@@ -290,7 +290,7 @@ namespace calvitix
 
                 
 
-                    myList.ItemsSource = competitions;
+                    myList.ItemsSource = atleti;
                 }
 
             }
@@ -304,13 +304,13 @@ namespace calvitix
             StackLayout stack = sender as StackLayout;
             // Index 0 is the bib number and index 1 the distance, following the Chiave format
             // built in PopolaRicerca.
-            var ss = stack.ClassId.Split('|');
-            var pettorale = ss[0];
-            var chiave = ss[1];
+            var chiave = stack.ClassId.Split('|');
+            var pettorale = chiave[0];
+            var gara = chiave[1];
             // imposto il kilometraggio
             App.distanza = ((stack.Children[0] as Grid).Children[0]).FindByName<Label>("km").Text;
             
-            getDistanza(chiave, pettorale);
+            getDistanza(gara, pettorale);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace calvitix
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class Gare : TabbedPage
 	{
-        public Gare (List<Model.Event> gareGLobal, string defaultEvent)
+        public Gare (List<Model.Event> gareGlobal, string defaultEvent)
 		{
 			InitializeComponent ();
 
@@ -19,15 +19,15 @@ namespace calvitix
             // current page, already fires the handler and sets the title.
             this.CurrentPageChanged += OnCurrentPageChanged;
 
-            popolaGare(gareGLobal, defaultEvent);
+            popolaGare(gareGlobal, defaultEvent);
 
 		}
 
         protected void OnCurrentPageChanged(object sender, EventArgs e)
         {
-            var myNavPage = sender as Gare;
+            var gare = sender as Gare;
             // The hard cast throws if a child is ever anything other than a Gara.
-            var itm = (Gara)myNavPage.CurrentPage;
+            var itm = (Gara)gare.CurrentPage;
             if (itm != null)
             {
 
@@ -35,25 +35,25 @@ namespace calvitix
             }
         }
 
-        public void popolaGare(List<Model.Event> gareGLobal, string defaultEvent)
+        public void popolaGare(List<Model.Event> gareGlobal, string defaultEvent)
 
 		{
 			Page current = null;
 			string titolo = string.Empty;
 			//populate menu
-			foreach (var my in gareGLobal)
+			foreach (var ev in gareGlobal)
 			{
 
-				var Gara = new Gara(my.Evento, my.Nome, my.Localita);
-				NavigationPage.SetHasNavigationBar(Gara, false);
-				this.Children.Add(Gara);
+				var gara = new Gara(ev.Evento, ev.Nome, ev.Localita);
+				NavigationPage.SetHasNavigationBar(gara, false);
+				this.Children.Add(gara);
 
 				// Trim on both sides so padded event codes still match; a null defaultEvent throws
 				// here, and with duplicate codes the last match wins.
-				if (my.Evento.Trim().Equals(defaultEvent.Trim()))
+				if (ev.Evento.Trim().Equals(defaultEvent.Trim()))
 				{
-					current = Gara;
-					titolo = my.Nome;
+					current = gara;
+					titolo = ev.Nome;
 				}
 			}
 			// With no match, the first added tab stays selected.

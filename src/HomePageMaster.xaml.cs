@@ -96,7 +96,7 @@ namespace calvitix
             // stays as is.
             if (jsonResult.Count > 0)
             {
-                List<string> listaGareNonSolo = new List<string>();
+                List<string> gareOrganizzate = new List<string>();
                 if (jsonResult.ContainsKey("gare"))
                 {
                     // The "gare" value is itself a JSON string holding an array of objects, so it
@@ -104,7 +104,7 @@ namespace calvitix
                     List<Dictionary<string, string>> listaGare = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>(jsonResult["gare"]);
                     foreach (Dictionary<string,string> gara in listaGare)
                     {
-                        listaGareNonSolo.Add(gara["evento"]);
+                        gareOrganizzate.Add(gara["evento"]);
                     }
                 }
 
@@ -116,7 +116,7 @@ namespace calvitix
                     Email = jsonResult["Email"],
                     TipoUtente = jsonResult["TipoUtente"],
                     CodiceUtente = jsonResult["CodiceUtente"],
-                    GareOrganizzate = listaGareNonSolo
+                    GareOrganizzate = gareOrganizzate
                 };
 
                 // Replacing MainPage rebuilds the menu, so HomePageMasterViewModel runs again with
@@ -134,17 +134,17 @@ namespace calvitix
                 // Login is the default entry; it switches to Logout only when a user is already
                 // signed in when the menu is built.
                 Page logLogout = new Login();
-                string first = calvitix.Properties.Resources.txt_login;
+                string titolo = calvitix.Properties.Resources.txt_login;
                 if (App.IsLogged())
                 {
                     logLogout = new Logout();
-                    first = calvitix.Properties.Resources.txt_logout;
+                    titolo = calvitix.Properties.Resources.txt_logout;
                 }
                 MenuItems = new ObservableCollection<HomePageMenuItem>(new[]
                 {
                     new HomePageMenuItem { Id = 0, Title = "Homepage", Icon = '\uF015'.ToString(), Pagina = new MainPage()},
                     new HomePageMenuItem {Id = 1, Title = calvitix.Properties.Resources.txt_impostazioni, Icon = '\uF013'.ToString(), Pagina = new Impostazioni()},
-                    new HomePageMenuItem {Id = 2, Title = first, Icon = '\uF007'.ToString(), Pagina = logLogout}
+                    new HomePageMenuItem {Id = 2, Title = titolo, Icon = '\uF007'.ToString(), Pagina = logLogout}
                 });
             }
             #region INotifyPropertyChanged Implementation

@@ -53,12 +53,12 @@ namespace calvitix
                                
             }
 
-            foreach (Language lingua1 in Lingue)
+            foreach (Language lingua in Lingue)
             {
 
-                if (lingua1.ShortName.Equals(Selezione))
+                if (lingua.ShortName.Equals(Selezione))
                 {
-                    pickerlingua = lingua1;
+                    pickerlingua = lingua;
                    
 
                 }

@@ -45,9 +45,9 @@ namespace calvitix
             }
             // Only status 200 counts as success. Any other code, including other 2xx codes, is
             // reported as bad credentials.
-            var isSuccessStatusCode = response.StatusCode;
+            var statusCode = response.StatusCode;
             var loginResult = await response.Content.ReadAsStringAsync();
-            if (isSuccessStatusCode != System.Net.HttpStatusCode.OK)
+            if (statusCode != System.Net.HttpStatusCode.OK)
             {
                 messageLabel.Text = calvitix.Properties.Resources.txt_login_error_creds;
                 return;

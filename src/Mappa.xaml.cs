@@ -26,10 +26,10 @@ namespace calvitix
             webView.Source = new UrlWebViewSource { Url = url };
 			// Subscribed after the source is set; the handler does nothing, so every navigation
 			// inside the map proceeds.
-			webView.Navigating += GetNavi;
+			webView.Navigating += WebView_Navigating;
 		}
 
-		protected void GetNavi(object sender , Xamarin.Forms.WebNavigatingEventArgs e){
+		protected void WebView_Navigating(object sender , Xamarin.Forms.WebNavigatingEventArgs e){
 
         }
 	}

@@ -181,10 +181,10 @@ namespace calvitix
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            StackLayout layoutClassId = (StackLayout)sender;
+            StackLayout stack = (StackLayout)sender;
             // ClassId is bound to Pettorale, so the tapped row's bib is passed to the details
             // page.
-            await Navigation.PushAsync(new Dettaglio(_Evento, layoutClassId.ClassId.ToString(),titolo.Text), true);
+            await Navigation.PushAsync(new Dettaglio(_Evento, stack.ClassId.ToString(),titolo.Text), true);
         }
 
     }

@@ -16,7 +16,7 @@ namespace calvitix {
         private String _Evento { get; set; }
         private String _Gara { get; set; }
         private String _Abbonamento { get; set; }
-        private List<Classifiche> _classificheGLobal = new List<Classifiche>();
+        private List<Classifiche> _classificheGlobal = new List<Classifiche>();
 
         /// <summary>
         /// Page for one event/race. The constructor starts the first load without awaiting it, so
@@ -112,7 +112,7 @@ namespace calvitix {
                                 Mostra = "False",
                                 Categoria = di["categoria"],
                                 PosCat = (di["sesso"].Equals(di["categoria"])) ? "" : ((string.IsNullOrEmpty(di["pos_cat"]) || di["pos_cat"].Equals("0")) ? "" : di["pos_cat"] + "/" + di["categoria"])
-                            }); ;
+                            });
                         }
                     } else {
                         // An empty result still gets one placeholder row carrying only a message,
@@ -124,21 +124,21 @@ namespace calvitix {
                         });
                     }
                     myList.ItemsSource = items;
-                    List<string> array = items.Select(s => s.Sesso).Distinct().ToList();
+                    List<string> sex = items.Select(s => s.Sesso).Distinct().ToList();
                     List<string> society = items.OrderBy(x => x.Societa).Select(x => x.Societa).Distinct().ToList();
                     List<string> country = items.OrderBy(s => s.Nazionalita).Select(s => s.Nazionalita).Distinct().ToList();
                     // "All" goes at index 0 of every picker. filtra treats that entry as "no
                     // filter".
-                    array.Insert(0, Properties.Resources.txt_tutti);
+                    sex.Insert(0, Properties.Resources.txt_tutti);
                     society.Insert(0, Properties.Resources.txt_tutti);
                     country.Insert(0, Properties.Resources.txt_tutti);
-                    filterSex.ItemsSource = array;
+                    filterSex.ItemsSource = sex;
                     FilterSociety.ItemsSource = society;
                     FilterNazionality.ItemsSource = country;
                     // This is the unfiltered master copy. Search and the filters always start from
                     // it, except the incremental search, which starts from the current list.
-                    _classificheGLobal = items;
-                };
+                    _classificheGlobal = items;
+                }
             } catch (Exception e) {
             } finally { InitLoading(false); }
         }
@@ -148,8 +148,8 @@ namespace calvitix {
         }
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e) {
-            var item = sender as StackLayout;
-            await Navigation.PushAsync(new Dettaglio(this._Evento, item.ClassId.ToString(), titolo.Text), true);
+            var stack = sender as StackLayout;
+            await Navigation.PushAsync(new Dettaglio(this._Evento, stack.ClassId.ToString(), titolo.Text), true);
         }
 
         private async void Tapp_compra(object sender, EventArgs e) {
@@ -169,12 +169,12 @@ namespace calvitix {
                 var rex = new Regex(Regex.Escape(search.Text), RegexOptions.IgnoreCase);
                 this.myList.ItemsSource = list.Where(w => ((w.Cognome != null && rex.IsMatch(w.Cognome)) || (w.Pettorale != null && rex.IsMatch(w.Pettorale)))).ToList();
             } else if (search.Text.Length == 0) {
-                this.myList.ItemsSource = this._classificheGLobal.ToList();
+                this.myList.ItemsSource = this._classificheGlobal.ToList();
             }
         }
 
         public void filtra() {
-            List<Classifiche> tempList = this._classificheGLobal;
+            List<Classifiche> tempList = this._classificheGlobal;
             if (filterSex.SelectedIndex > -1 && !filterSex.Items[filterSex.SelectedIndex].Equals(Properties.Resources.txt_tutti)) {
                 CloseButton.IsVisible = true;
                 // Sex is matched with Contains on "pos/sesso", for example "12/M". A sex value
@@ -226,7 +226,7 @@ namespace calvitix {
 
         private void Button_Clicked_1(object sender, EventArgs e) {
             var button = sender as Button;
-            this.myList.ItemsSource = this._classificheGLobal;
+            this.myList.ItemsSource = this._classificheGlobal;
             // This toggles the filter row once, but the closing lines force it closed anyway.
             // Resetting the pickers fires filtra, which re-applies the search from barraCerca
             // until its text is cleared below, and shows the button while a filter is still set.

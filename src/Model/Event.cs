@@ -23,7 +23,7 @@ namespace calvitix.Model
         /// An FFImageLoading SvgImageSource, kept apart from the Xamarin.Forms ImageSource held in
         /// Image.
         /// </summary>
-        public SvgImageSource Sourcee { get; set; }
+        public SvgImageSource SvgSource { get; set; }
 
         public static IList<Event> All { get; private set; }
     }
