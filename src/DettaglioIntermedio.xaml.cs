@@ -192,7 +192,7 @@ namespace calvitix
             myList.ItemsSource = result;
         }
 
-        void Picker_SelectedIndexChanged(System.Object sender, System.EventArgs e)
+        void FilterSex_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
             Filtra();
         }
@@ -205,7 +205,7 @@ namespace calvitix
             Filtra();
         }
 
-        void Button_Clicked(System.Object sender, System.EventArgs e)
+        void FilterButton_Clicked(System.Object sender, System.EventArgs e)
         {
             // Height.ToString() gives "0.Absolute" only for a fixed zero height; any other state
             // counts as open and collapses the row.
@@ -219,12 +219,12 @@ namespace calvitix
             }
 
         }
-        void Button_Clicked_1(System.Object sender, System.EventArgs e)
+        void CloseButton_Clicked(System.Object sender, System.EventArgs e)
         {
             var btn = sender as Button;
             myList.ItemsSource = _globalList;
             // Toggles the filter row, then the next lines force it closed whatever its state was.
-            Button_Clicked(sender, e);
+            FilterButton_Clicked(sender, e);
             // Resetting each picker and the search text fires Filtra again; with all of them
             // empty, the full list is shown. Filtra shows the button while a filter is still set,
             // so it is hidden last.

@@ -29,7 +29,7 @@ namespace calvitix
             stackClick.SetBinding(Element.ClassIdProperty, "Chiave");
 
             TapGestureRecognizer tap = new TapGestureRecognizer();
-            tap.Tapped += TapGestureRecognizer_Tapped_3;
+            tap.Tapped += Atleta_Tapped;
             // One tap is enough to fire the handler.
             tap.NumberOfTapsRequired = 1;
             stackClick.GestureRecognizers.Add(tap);

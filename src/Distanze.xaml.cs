@@ -439,7 +439,7 @@ namespace calvitix
             await this.Navigation.PushAsync(new Ritirati(evento, gara, titolo.Text), true);
         }
 
-        async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        async void Classifica_Tapped(object sender, EventArgs e)
         {
             var label = sender as Label;
             string[] chiave = label.ClassId.Split('|');
@@ -453,7 +453,7 @@ namespace calvitix
 
         }
 
-        async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        async void Mappa_Tapped(object sender, EventArgs e)
         {
             if (_abbonamento.Equals("free") && abilitato == false)
             {
@@ -776,7 +776,7 @@ namespace calvitix
 
         }
 
-        void TapGestureRecognizer_Tapped_3(object sender, System.EventArgs e)
+        void Atleta_Tapped(object sender, System.EventArgs e)
         {
             var stackLayout = sender as StackLayout;
             string[] chiave = stackLayout.ClassId.Split('|');

@@ -220,7 +220,7 @@ namespace calvitix
 				}
 
 
-		void Picker_SelectedIndexChanged(object sender, System.EventArgs e)
+		void FilterSex_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			this.filtra();
 		}
@@ -235,7 +235,7 @@ namespace calvitix
 			this.filtra();
 		}
 
-		void Button_Clicked(object sender, System.EventArgs e)
+		void FilterButton_Clicked(object sender, System.EventArgs e)
 		{
 			// Height.ToString() yields "0.Absolute" only for a zero absolute height, so any other
 			// height, including 50, counts as open and the toggle closes the row.
@@ -250,13 +250,13 @@ namespace calvitix
 
 		}
 
-		void Button_Clicked_1(object sender, System.EventArgs e)
+		void CloseButton_Clicked(object sender, System.EventArgs e)
 		{
 			Button btn = sender as Button;
 			this.myList.ItemsSource = this._atletiGlobal;
 			// Reusing the toggle may open the filter row, so the height is forced to 0 again
 			// below.
-			this.Button_Clicked(sender, e);
+			this.FilterButton_Clicked(sender, e);
 			// Each reset raises SelectedIndexChanged and reruns filtra; after all of them,
 			// including clearing the text, the list is back to the full set. filtra shows the
 			// button again while a filter is still set, so it is hidden last.
@@ -288,7 +288,7 @@ namespace calvitix
 			this.myList.EndRefresh();
 		}
 
-		async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+		async void Atleta_Tapped(object sender, EventArgs e)
 		{
 			var stack = (Xamarin.Forms.StackLayout)sender;
   			if (_clickable)
@@ -299,7 +299,7 @@ namespace calvitix
 
 		}
 
-		async void TapGestureRecognizer_Tapped_2(object sender, EventArgs e)
+		async void Tracker_Tapped(object sender, EventArgs e)
 		{
 			var image = (Image)sender;
 			var pettorale = image.ClassId;

@@ -160,7 +160,7 @@ namespace calvitix
             }
         }
 
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        private async void Distanza_Tapped(object sender, EventArgs e)
         {
             StackLayout stack = (StackLayout)sender;
             Grid layout = (Grid)stack.Children[0];
@@ -299,7 +299,7 @@ namespace calvitix
             }
         }
         
-        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        private void Atleta_Tapped(object sender, EventArgs e)
         {
             StackLayout stack = sender as StackLayout;
             // Index 0 is the bib number and index 1 the distance, following the Chiave format

@@ -199,7 +199,7 @@ namespace calvitix
 
         }
 
-        async void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
+        async void Intermedio_Tapped(System.Object sender, System.EventArgs e)
         {
             if (App.gratuito)
             {
@@ -220,7 +220,7 @@ namespace calvitix
             }
         }
 
-        async void TapGestureRecognizer_Tapped_1(System.Object sender, System.EventArgs e)
+        async void Posizione_Tapped(System.Object sender, System.EventArgs e)
         {
             var pos = (sender as Label).ClassId;
             String[] po = pos.Split(',');

@@ -147,12 +147,12 @@ namespace calvitix {
             myList.ItemsSource = items;
         }
 
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e) {
+        private async void Atleta_Tapped(object sender, EventArgs e) {
             var stack = sender as StackLayout;
             await Navigation.PushAsync(new Dettaglio(this._Evento, stack.ClassId.ToString(), titolo.Text), true);
         }
 
-        private async void Tapp_compra(object sender, EventArgs e) {
+        private async void Compra_Tapped(object sender, EventArgs e) {
             if (_Abbonamento.Equals("free")) {
                 var popup = new Acquista();
                 await PopupNavigation.Instance.PushAsync(popup, true);
@@ -203,7 +203,7 @@ namespace calvitix {
             this.myList.ItemsSource = tempList;
         }
 
-        private void Picker_SelectedIndexChanged(object sender, EventArgs e) {
+        private void FilterSex_SelectedIndexChanged(object sender, EventArgs e) {
             this.filtra();
         }
 
@@ -215,7 +215,7 @@ namespace calvitix {
             this.filtra();
         }
 
-        private void Button_Clicked(object sender, EventArgs e) {
+        private void FilterButton_Clicked(object sender, EventArgs e) {
             // GridLength.ToString gives "0.Absolute" for a collapsed row, so this toggles the
             // filter row between 0 and 50.
             if (rigaFiltri.Height.ToString().Equals("0.Absolute"))
@@ -224,13 +224,13 @@ namespace calvitix {
                 rigaFiltri.Height = 0;
         }
 
-        private void Button_Clicked_1(object sender, EventArgs e) {
+        private void CloseButton_Clicked(object sender, EventArgs e) {
             var button = sender as Button;
             this.myList.ItemsSource = this._classificheGlobal;
             // This toggles the filter row once, but the closing lines force it closed anyway.
             // Resetting the pickers fires filtra, which re-applies the search from barraCerca
             // until its text is cleared below, and shows the button while a filter is still set.
-            this.Button_Clicked(sender, e);
+            this.FilterButton_Clicked(sender, e);
             this.filterSex.SelectedIndex = -1;
             this.FilterNazionality.SelectedIndex = -1;
             this.FilterSociety.SelectedIndex = -1;
@@ -239,7 +239,7 @@ namespace calvitix {
             button.IsVisible = false;
         }
 
-        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e) {
+        private void Filtri_Tapped(object sender, EventArgs e) {
             var btn = sender as Button;
             // GridLength.ToString gives "0.Absolute" for a collapsed row.
             if (rigaFiltri.Height.ToString().Equals("0.Absolute")) {
