@@ -83,10 +83,10 @@ namespace calvitix
             var billing = CrossInAppBilling.Current;
             try
             {
-                Button button = (Button)sender;
+                Button bt1 = (Button)sender;
 
                 // The row's ClassId is bound to Codice, so it holds the ProductId of that entry.
-                var productId = button.ClassId;
+                var productId = bt1.ClassId;
 
                 var connected = await billing.ConnectAsync(ItemType.InAppPurchase);
 
